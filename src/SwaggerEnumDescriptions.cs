@@ -16,12 +16,12 @@ public static class SwaggerEnumDescriptions
     /// Registra los filtros de esquema y operación en <paramref name="c"/>.
     /// </summary>
     /// <param name="c">Opciones de Swagger generadas por Swashbuckle.</param>
-    public static void Add(SwaggerGenOptions? c)
+    public static void Add(SwaggerGenOptions c)
     {
         // Both filters are needed: the schema filter covers enum schemas, and the operation filter
         // covers operation parameters.
-        c!.SchemaFilter<EnumDescriptionSchemaFilter>();
-        c!.OperationFilter<EnumDescriptionOperationFilter>();
+        c.SchemaFilter<EnumDescriptionSchemaFilter>();
+        c.OperationFilter<EnumDescriptionOperationFilter>();
     }
 
     /// <summary>
@@ -30,12 +30,12 @@ public static class SwaggerEnumDescriptions
     private class EnumDescriptionSchemaFilter : ISchemaFilter
     {
         /// <inheritdoc />
-        public void Apply(OpenApiSchema? schema, SchemaFilterContext? context)
+        public void Apply(OpenApiSchema schema, SchemaFilterContext context)
         {
             // Only enum types are changed; every other schema passes through as is.
-            if (context!.Type.IsEnum)
+            if (context.Type.IsEnum)
             {
-                schema!.Description = _AddEnumDescription(schema.Description, context.Type);
+                schema.Description = _AddEnumDescription(schema.Description, context.Type);
             }
         }
     }
@@ -46,16 +46,16 @@ public static class SwaggerEnumDescriptions
     private class EnumDescriptionOperationFilter : IOperationFilter
     {
         /// <inheritdoc />
-        public void Apply(OpenApiOperation? operation, OperationFilterContext? context)
+        public void Apply(OpenApiOperation operation, OperationFilterContext context)
         {
             // Operations without parameters have nothing to extend.
-            if (operation!.Parameters == null) return;
+            if (operation.Parameters == null) return;
 
             foreach (var parameter in operation.Parameters)
             {
                 // Parameters are matched by name ignoring case, and the first match wins. A
                 // parameter with no matching API description is left untouched.
-                var paramDescription = context!.ApiDescription.ParameterDescriptions.FirstOrDefault(p => p.Name.Equals(parameter.Name, StringComparison.OrdinalIgnoreCase));
+                var paramDescription = context.ApiDescription.ParameterDescriptions.FirstOrDefault(p => p.Name.Equals(parameter.Name, StringComparison.OrdinalIgnoreCase));
 
                 if (paramDescription != null && paramDescription.Type.IsEnum)
                 {
